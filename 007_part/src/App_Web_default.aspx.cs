@@ -1,0 +1,74 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using Alrovel;
+
+
+public partial class Default : System.Web.UI.Page {
+    protected new ProfileCommon Profile {
+        get {
+            return (ProfileCommon)Context.Profile;
+        }
+    }
+    protected new ASP.global_asax ApplicationInstance {
+        get {
+            return (ASP.global_asax)(Context.ApplicationInstance);
+        }
+    }
+
+    protected void Page_Load(object sender, EventArgs e) {
+        // An expired date, no-cache and no-store make the browser request this page each visit, so
+        // the redirect follows the current sign-in and start page.
+        Response.Cache.SetExpires(DateTime.UtcNow.AddDays(-1));
+        Response.Cache.SetValidUntilExpires(false);
+        Response.Cache.SetRevalidation(HttpCacheRevalidation.AllCaches);
+        Response.Cache.SetCacheability(HttpCacheability.NoCache);
+        Response.Cache.SetNoStore();
+
+        if (!User.Identity.IsAuthenticated) {
+            Response.Redirect("login.aspx");
+            return;
+        }
+        _userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
+        Pages startpage = _userSubProfile.StartPage;
+
+        // _LastVal means resume the last page used. ModeLast may itself be Unknown, which is
+        // caught next.
+        if (Pages._LastVal == startpage) {
+            startpage = _userSubProfile.ModeLast;
+        }
+        if (Pages.Unknown == startpage) {
+            startpage = Pages.Observations;
+        }
+        Transfer(startpage);
+    }
+
+    private void Transfer(Pages targetMode) {
+        switch (targetMode) {
+            // Any unlisted value opens observations and is stored as the last page.
+            default:
+            case Pages.Observations:
+                // Set before Redirect, because Redirect ends the response.
+                _userSubProfile.ModeLast = Pages.Observations;
+                Response.Redirect("observation.aspx");
+                break;
+            case Pages.Replay:
+                _userSubProfile.ModeLast = Pages.Replay;
+                Response.Redirect("Replay.aspx");
+                break;
+            case Pages.Commands:
+                _userSubProfile.ModeLast = Pages.Commands;
+                Response.Redirect("UserCommands.aspx");
+                break;
+            case Pages.Log:
+                _userSubProfile.ModeLast = Pages.Log;
+                Response.Redirect("EventList.aspx");
+                break;
+            // Settings is never stored as ModeLast, so resuming never opens it.
+            case Pages.Setup:
+                Response.Redirect("UserSettings.aspx");
+                break;
+        }
+    }
+}
