@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
 using System.Web.Profile;
+using Alrovel;
 
 public class _Default : Page, IRequiresSessionState {
     protected new ProfileCommon Profile {
@@ -27,11 +28,11 @@ public class _Default : Page, IRequiresSessionState {
             Alrovel.SubProfile subProfile = Alrovel.SubProfileUtils.GetSubProfile(Profile, Request);
             // Any design other than PC or the three mobile variants leaves the device-detection
             // result unchanged.
-            if (subProfile.PageDesign == Alrovel.PageDesign.For_PC)
+            if (subProfile.PageDesign == Alrovel.PageDesign.Pc)
             {
                 isMobileRequest = false;
             }
-            else if ((subProfile.PageDesign == Alrovel.PageDesign.For_Mobile) || (subProfile.PageDesign == Alrovel.PageDesign.For_Mobile_Hyper) || (subProfile.PageDesign == Alrovel.PageDesign.For_Mobile_Popular))
+            else if ((subProfile.PageDesign == Alrovel.PageDesign.Mobile) || (subProfile.PageDesign == Alrovel.PageDesign.MobileLandscape) || (subProfile.PageDesign == Alrovel.PageDesign.MobilePortrait))
             {
                 isMobileRequest = true;
             }

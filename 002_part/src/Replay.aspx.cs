@@ -2,9 +2,6 @@ using System;
 using System.Web;
 using System.Web.SessionState;
 using Alrovel;
-using Rvn.State;
-using Rvn.Storage;
-using Rvn.Data;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -135,7 +132,7 @@ public class Replay : System.Web.UI.Page, IRequiresSessionState
 		// Any failure from the video service is ignored so the local sign-out below still runs.
 		try
 		{
-			using (var rvnWebSvc = new Alrovel.Service.RvnWcfServiceClient())
+			using (var rvnWebSvc = new Alrovel.Service.AlrovelWcfServiceClient())
 			{
 				// The session ID is read here, before Session.Abandon ends the session.
 				string login = Profile.UserName;

@@ -204,13 +204,13 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
 
             // An explicit design overrides device detection; any other design keeps the detected
             // result.
-            if (userSubProfile.PageDesign == PageDesign.PC)
+            if (userSubProfile.PageDesign == PageDesign.Pc)
             {
                 isMobile = false;
             }
-            else if (userSubProfile.PageDesign == PageDesign.MobileA_Ipad ||
-                    userSubProfile.PageDesign == PageDesign.MobileA_IPhone ||
-                    userSubProfile.PageDesign == PageDesign.MobileB)
+            else if (userSubProfile.PageDesign == PageDesign.Mobile ||
+                    userSubProfile.PageDesign == PageDesign.MobileLandscape ||
+                    userSubProfile.PageDesign == PageDesign.MobilePortrait)
             {
                 isMobile = true;
             }

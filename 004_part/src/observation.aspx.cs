@@ -83,11 +83,11 @@ public partial class Observation : System.Web.UI.Page, IRequiresSessionState
         try
         {
             _userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
-            _userSubProfile.ModeLast = Pages.Observation;
+            _userSubProfile.ModeLast = Pages.Translation;
 
             // An AjaxClone postback returns here and skips both the service call and the
             // ObservationProfile write below.
-            if ((_userSubProfile.PageDesign == PageDesign.AjaxClone) && IsPostBack)
+            if ((_userSubProfile.PageDesign == PageDesign.Auto) && IsPostBack)
                 return;
 
             using (var alrovelService = new AlrovelWcfServiceClient())

@@ -17,6 +17,8 @@ public partial class Default : System.Web.UI.Page {
         }
     }
 
+    private SubProfile _userSubProfile;
+
     protected void Page_Load(object sender, EventArgs e) {
         // An expired date, no-cache and no-store make the browser request this page each visit, so
         // the redirect follows the current sign-in and start page.
@@ -35,11 +37,11 @@ public partial class Default : System.Web.UI.Page {
 
         // _LastVal means resume the last page used. ModeLast may itself be Unknown, which is
         // caught next.
-        if (Pages._LastVal == startpage) {
+        if (Pages.LastSelected == startpage) {
             startpage = _userSubProfile.ModeLast;
         }
         if (Pages.Unknown == startpage) {
-            startpage = Pages.Observations;
+            startpage = Pages.Translation;
         }
         Transfer(startpage);
     }
@@ -48,21 +50,21 @@ public partial class Default : System.Web.UI.Page {
         switch (targetMode) {
             // Any unlisted value opens observations and is stored as the last page.
             default:
-            case Pages.Observations:
+            case Pages.Translation:
                 // Set before Redirect, because Redirect ends the response.
-                _userSubProfile.ModeLast = Pages.Observations;
+                _userSubProfile.ModeLast = Pages.Translation;
                 Response.Redirect("observation.aspx");
                 break;
             case Pages.Replay:
                 _userSubProfile.ModeLast = Pages.Replay;
                 Response.Redirect("Replay.aspx");
                 break;
-            case Pages.Commands:
-                _userSubProfile.ModeLast = Pages.Commands;
+            case Pages.UserCommands:
+                _userSubProfile.ModeLast = Pages.UserCommands;
                 Response.Redirect("UserCommands.aspx");
                 break;
-            case Pages.Log:
-                _userSubProfile.ModeLast = Pages.Log;
+            case Pages.Events:
+                _userSubProfile.ModeLast = Pages.Events;
                 Response.Redirect("EventList.aspx");
                 break;
             // Settings is never stored as ModeLast, so resuming never opens it.

@@ -1,6 +1,6 @@
 using System;
 using Alrovel;
-using Rvn.Service;
+using Alrovel.Service;
 using System.Web.UI;
 using System.ServiceModel;
 using System.Linq;
@@ -80,12 +80,12 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         _userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
 
         //Get Webpage mode/
-        _userSubProfile.ModeLast = Pages.EventList;
+        _userSubProfile.ModeLast = Pages.Events;
         // With no saved sort, sort ascending by record index.
-        if (_userSubProfile.EventJournal.SortType == ESortType.None)
+        if (_userSubProfile.EventJournal.SortType == ESortType.NoSorting)
         {
             _userSubProfile.EventJournal.IsAscending = true;
-            _userSubProfile.EventJournal.SortType = ESortType.NumberJournalRecordIndex;
+            _userSubProfile.EventJournal.SortType = ESortType.SortByNumber;
         }
 
         // Handlers are not kept across postbacks, so they are attached on every request. This
@@ -100,7 +100,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
                 List<ComputerInfo> computerList;
                 List<EventTypesInfo> eventTypesList;
 
-                using (RvnWcfServiceClient client = new RvnWcfServiceClient())
+                using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
                 {
                     string userName = Profile.UserName, password = Profile.Password;
                     computerList = client.GetComputerList(HttpContext.Current.Session.SessionID, userName, password).ToList();
@@ -140,7 +140,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         {
             _errorMessage = ex.Message;
         }
-        catch (FaultException<RvnServiceOperationException> ex)
+        catch (FaultException<AlrovelServiceOperationException> ex)
         {
             _errorMessage = ex.Detail.Message;
         }
@@ -163,7 +163,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
             {
                 // The select method is called through reflection, so a service fault arrives as
                 // the inner exception.
-                var faultException = e.Exception.InnerException as FaultException<RvnServiceOperationException>;
+                var faultException = e.Exception.InnerException as FaultException<AlrovelServiceOperationException>;
                 _errorMessage = faultException != null ? faultException.Detail.Message : e.Exception.Message;
             }
 
@@ -178,7 +178,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         try
         {
             // Failure to close the service session is ignored, so sign-out always completes.
-            using (RvnWcfServiceClient client = new RvnWcfServiceClient())
+            using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
             {
                 string userName = Profile.UserName, password = Profile.Password;
                 client.CloseSession(HttpContext.Current.Session.SessionID, userName, password);
@@ -212,7 +212,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
                 try
                 {
                     Guid id = new Guid(OldRequestIdField.Value);
-                    using (RvnWcfServiceClient client = new RvnWcfServiceClient())
+                    using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
                     {
                         string userName = Profile.UserName, password = Profile.Password;
                         client.CloseJournalRequest(HttpContext.Current.Session.SessionID, id, userName, password);
@@ -241,7 +241,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         {
             _errorMessage = ex.Message;
         }
-        catch (FaultException<RvnServiceOperationException> ex)
+        catch (FaultException<AlrovelServiceOperationException> ex)
         {
             _errorMessage = ex.Detail.Message;
         }
@@ -272,7 +272,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
             int timeout = 100;
             int res = -1;
 
-            using (RvnWcfServiceClient client = new RvnWcfServiceClient())
+            using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
             {
                 string userName = Profile.UserName, password = Profile.Password;
                 guid = client.GetJournal(HttpContext.Current.Session.SessionID, DateTimeLeft.SelectedTime, DateTimeRight.SelectedTime, 
@@ -363,7 +363,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
             }
         }
         
-        if(_userSubProfile.EventJournal.SortType != ESortType.None)
+        if(_userSubProfile.EventJournal.SortType != ESortType.NoSorting)
         {
             ShowSortButtons();
         }
@@ -475,16 +475,16 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         string controlName = string.Empty;
         switch (curSortType)
         {
-            case ESortType.NumberJournalRecordIndex:
+            case ESortType.SortByNumber:
                 controlName = "SortByNumberImage";
                 break;
-            case ESortType.EventType:
+            case ESortType.SortByType:
                 controlName = "SortByEventTypeImage";
                 break;
-            case ESortType.Time:
+            case ESortType.SortByDate:
                 controlName = "SortByDateImage";
                 break;
-            case ESortType.Description:
+            case ESortType.SortByDescription:
                 controlName = "SortByDescriptionImage";
                 break;
         }
@@ -521,16 +521,16 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
     {
         switch (sortType)
         {
-            case ESortType.NumberJournalRecordIndex:
+            case ESortType.SortByNumber:
                 SortBy(sortType);
                 return true;
-            case ESortType.EventType:
+            case ESortType.SortByType:
                 SortBy(sortType);
                 return true;
-            case ESortType.Time:
+            case ESortType.SortByDate:
                 SortBy(sortType);
                 return true;
-            case ESortType.Description:
+            case ESortType.SortByDescription:
                 SortBy(sortType);
                 return true;
         }

@@ -8,6 +8,7 @@ using System.Web.SessionState;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
+using Alrovel;
 using Alrovel.Service;
 using ASP;
 

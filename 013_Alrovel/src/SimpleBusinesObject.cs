@@ -65,7 +65,7 @@ public class SimpleBusinesObject
         return result.ToArray();
     }
 
-    public int SelectCount(int maximumRows, int startRowIndex, string allRecordsCountValue, string requestIdValue, string userName, string password, AlrovelWcfServiceClient webService)
+    public int SelectCount(string allRecordsCountValue, string requestIdValue, string userName, string password, AlrovelWcfServiceClient webService)
     {
         if (string.IsNullOrEmpty(requestIdValue))
         {

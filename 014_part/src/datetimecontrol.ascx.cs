@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Globalization;
 using System.Threading;
 using System.ComponentModel;
+using Alrovel;
 
 public class DateTimeControl : System.Web.UI.UserControl
 {

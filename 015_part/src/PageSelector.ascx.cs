@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using Alrovel;
 using System.Web.UI.WebControls;
 
 public partial class PageSelector : System.Web.UI.UserControl
@@ -90,7 +91,7 @@ public partial class PageSelector : System.Web.UI.UserControl
 
     /// <value>Выбранный режим отображения</value>
     [System.ComponentModel.Browsable(true)]
-    [System.ComponentModel.DefaultValue(Alrovel.Pages.FullApp)]
+    [System.ComponentModel.DefaultValue(Alrovel.Pages.Unknown)]
     public Alrovel.Pages SelectedMode { get; set; }
 
     public event EventHandler Logout;

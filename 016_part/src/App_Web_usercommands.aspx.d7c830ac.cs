@@ -48,7 +48,7 @@ public class UserCommands : System.Web.UI.Page, System.Web.SessionState.IRequire
             Response.Redirect("../../");
 
         _userSubProfile = SubProfileUtils.GetSubProfile(this.Profile, this.Request);
-        _userSubProfile.ModeLast = Pages.Command;
+        _userSubProfile.ModeLast = Pages.UserCommands;
 
         PageSelector1.Logout += PageSelector1_Logout;
 

@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
+using Alrovel;
 using System.IO;
 using System.Security.Cryptography;
 using System.Web.Hosting;
@@ -143,17 +144,17 @@ public partial class Login : System.Web.UI.Page
     
     	var isMobile = MobileDeviceDetector.IsMobileDeviceRequest(Request);
     	Alrovel.SubProfile subProfile = Alrovel.SubProfileUtils.GetSubProfile(profile, Request);
-    	if(subProfile.PageDesign == Alrovel.PageDesign.Classic)
+    	if(subProfile.PageDesign == Alrovel.PageDesign.Auto)
     	{
     		Response.Redirect("default.aspx");
     	}
-    	else if(subProfile.PageDesign == Alrovel.PageDesign.PC)
+    	else if(subProfile.PageDesign == Alrovel.PageDesign.Pc)
     	{
     		isMobile = false;
     	}
     	else if(subProfile.PageDesign == Alrovel.PageDesign.Mobile ||
-    	        subProfile.PageDesign == Alrovel.PageDesign.Mobile_1 ||
-    	        subProfile.PageDesign == Alrovel.PageDesign.Mobile_2)
+    	        subProfile.PageDesign == Alrovel.PageDesign.MobileLandscape ||
+    	        subProfile.PageDesign == Alrovel.PageDesign.MobilePortrait)
     	{
     		isMobile = true;
     	}

@@ -14,7 +14,7 @@ namespace Alrovel
         /// "de", are mapped to a specific culture. The format and UI cultures are always set
         /// together.
         /// </summary>
-        public static void SetCurrentCultureFromRequest(HttpRequest Request)
+        public static void SetCurrentCultureFromRequest(this HttpRequest Request)
         {
             String[] userLanguages = Request.UserLanguages;
             if (userLanguages != null && userLanguages.Length > 0)

@@ -22,7 +22,7 @@ namespace Alrovel
                     LeftTime = DateTime.Now.AddHours(-1),
                     RightTime = DateTime.Now,
                     SlectedComputerID = Guid.Empty,
-                    SortType = Alrovel.Service.ESortType.ByTime,
+                    SortType = Alrovel.Service.ESortType.SortByDate,
                     IsAscending = true,
                     PageSize = 15
                 };
