@@ -91,7 +91,7 @@ using System.ServiceModel;
                 if (ex.Detail.HResult == (int)HResults.WrongUserError ||
                     ex.Detail.HResult == (int)HResults.WrongPasswordError)
                 {
-                    session["WrongPassword_Count"] = (int)(session["WrongPassword_Count"]) + 1;
+                    session["WrongPassword_Count"] = (int)(session["WrongPassword_Count"] ?? 0) + 1;
                 }
                 throw new ApplicationException(ex.Detail.Message);
             }

@@ -26,12 +26,13 @@ namespace Alrovel
         }
 
         /// <summary>
-        /// The sub-profiles are changed in place, which does not mark the property dirty, so it is
-        /// set again to have it written.
+        /// The sub-profiles are changed in place, which does not mark the property dirty, so a
+        /// signed-in user's list is set again to have it written.
         /// </summary>
         public override void Save()
         {
-            this["ComputerProfileList"] = this["ComputerProfileList"];
+            if (!IsAnonymous)
+                this["ComputerProfileList"] = this["ComputerProfileList"];
             base.Save();
         }
     }
