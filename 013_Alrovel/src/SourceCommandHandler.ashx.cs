@@ -83,6 +83,7 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
             else if (!string.IsNullOrEmpty(startPage))
             {
                 var startPageId = int.Parse(startPage);
+                _userSubProfile.StartPage = (Pages)startPageId;
             }
             else if (!string.IsNullOrEmpty(setWindowKey))
             {

@@ -2,6 +2,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
+    <meta charset="utf-8" />
     <title><%= Resources.Resources.Login_aspx_LoginButtonCaption %></title>
 </head>
 <body>

@@ -1,6 +1,7 @@
 // Stand-in for ASP.NET's SQL Server profile provider, which kept the site's profiles: each
 // signed-in user's profile properties are kept in one XML file in the folder set by the provider's
-// "folder" attribute in web.config. Anonymous profiles are not kept.
+// "folder" attribute in web.config. Anonymous profiles are not kept. Properties that the profile
+// class declares itself (UserName, Password) come as ProviderSpecific and are kept as plain text.
 using System;
 using System.Collections.Specialized;
 using System.Configuration;
@@ -13,6 +14,7 @@ using System.Xml.Linq;
 
 public class FileProfileProvider : ProfileProvider
 {
+    private static readonly object Lock = new object();
     private string _folder;
 
     public override string ApplicationName { get; set; }
@@ -33,12 +35,18 @@ public class FileProfileProvider : ProfileProvider
     {
         var values = new SettingsPropertyValueCollection();
         var file = FileOf(context);
-        var stored = (bool)context["IsAuthenticated"] && File.Exists(file) ? XElement.Load(file) : new XElement("profile");
+        XElement stored;
+        lock (Lock) stored = (bool)context["IsAuthenticated"] && File.Exists(file) ? XElement.Load(file) : new XElement("profile");
         foreach (SettingsProperty property in collection)
         {
             var value = new SettingsPropertyValue(property);
             var element = stored.Elements("property").FirstOrDefault(e => (string)e.Attribute("name") == property.Name);
-            if (element != null)
+            if (element != null && property.SerializeAs == SettingsSerializeAs.ProviderSpecific)
+            {
+                value.PropertyValue = element.Value;
+                value.IsDirty = false;
+            }
+            else if (element != null)
             {
                 value.SerializedValue = element.Value;
                 value.Deserialized = false;
@@ -53,16 +61,19 @@ public class FileProfileProvider : ProfileProvider
         if (!(bool)context["IsAuthenticated"]) return;
 
         var file = FileOf(context);
-        var stored = File.Exists(file) ? XElement.Load(file) : new XElement("profile");
-        foreach (SettingsPropertyValue value in collection)
+        lock (Lock)
         {
-            if (!value.IsDirty) continue;
-            var text = value.SerializedValue as string ?? value.PropertyValue as string;
-            stored.Elements("property").Where(e => (string)e.Attribute("name") == value.Name).Remove();
-            if (text != null) stored.Add(new XElement("property", new XAttribute("name", value.Name), text));
+            var stored = File.Exists(file) ? XElement.Load(file) : new XElement("profile");
+            foreach (SettingsPropertyValue value in collection)
+            {
+                if (!value.IsDirty) continue;
+                var text = value.SerializedValue as string ?? value.PropertyValue as string;
+                stored.Elements("property").Where(e => (string)e.Attribute("name") == value.Name).Remove();
+                if (text != null) stored.Add(new XElement("property", new XAttribute("name", value.Name), text));
+            }
+            Directory.CreateDirectory(_folder);
+            stored.Save(file);
         }
-        Directory.CreateDirectory(_folder);
-        stored.Save(file);
     }
 
     public override int DeleteProfiles(ProfileInfoCollection profiles) { throw new NotSupportedException(); }
