@@ -18,7 +18,7 @@
             <uc:DateTimeControl ID="DateTimeControl12" runat="server" />
             <asp:Button ID="RightGoButton" runat="server" Text="Перейти" OnClientClick="return replayGo(this);" />
             <img id="Img1" runat="server" alt="&lt;&lt;" />
-            <img id="PlayButtonRightToolbarImage" runat="server" alt="alt="&gt;" onclick="videoGrid.replayCommandgt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
+            <img id="PlayButtonRightToolbarImage" runat="server" alt="&gt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
             <img id="StopButtonRightToolbarImage" runat="server" alt="||" title="Пауза" onclick="videoGrid.replayCommand('stop');" />
             <img id="Img2" runat="server" alt="&gt;&gt;" />
             <asp:Label ID="Label7" runat="server" Text="Качество" />
@@ -30,7 +30,7 @@
         </div>
         <div class="Toolbar PortraitFooterToolbar">
             <img id="Img9" runat="server" alt="&lt;&lt;" />
-            <img id="PlayButtonPortraitFooterToolbarImage" runat="server" alt="alt="&gt;" onclick="videoGrid.replayCommandgt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
+            <img id="PlayButtonPortraitFooterToolbarImage" runat="server" alt="&gt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
             <img id="StopButtonPortraitFooterToolbarImage" runat="server" alt="||" title="Пауза" onclick="videoGrid.replayCommand('stop');" />
             <img id="Img12" runat="server" alt="&gt;&gt;" />
             <asp:Label ID="Label6" runat="server" Text="Время:" />
@@ -44,7 +44,7 @@
         </div>
         <div class="Toolbar FooterToolbar">
             <img id="Img4" runat="server" alt="&lt;&lt;" />
-            <img id="PlayButtonFooterToolbarImage" runat="server" alt="alt="&gt;" onclick="videoGrid.replayCommandgt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
+            <img id="PlayButtonFooterToolbarImage" runat="server" alt="&gt;" title="Воспроизвести" onclick="videoGrid.replayCommand('start');" />
             <img id="StopButtonFooterToolbarImage" runat="server" alt="||" title="Пауза" onclick="videoGrid.replayCommand('stop');" />
             <img id="Img7" runat="server" alt="&gt;&gt;" />
             <asp:Label ID="Label5" runat="server" Text="Время:" />

@@ -132,6 +132,16 @@ namespace RvnHost
             return _data.Element("cameras").Elements().FirstOrDefault(c => Id(c) == id);
         }
 
+        /// <summary>
+        /// The cameras or commands a user may use: those its attribute of that name lists, or all
+        /// when it has none.
+        /// </summary>
+        static IEnumerable<XElement> Allowed(XElement user, IEnumerable<XElement> items, string attribute)
+        {
+            var allowed = (string)user.Attribute(attribute);
+            return items.Where(item => allowed == null || allowed.Contains((string)item.Attribute("id")));
+        }
+
         IRvnNamedContainer InfoComputer(Guid id)
         {
             return Nc("InfoComputer", "ID", id, "Name", (string)Computer(id).Attribute("name"));
@@ -151,10 +161,10 @@ namespace RvnHost
         /// Checks the user and password of a connection; a session seen for the first time is
         /// opened and its sign-in written to the journal.
         /// </summary>
-        int LogOn(object connectionParams)
+        int LogOn(object connectionParams, out XElement user)
         {
             var name = (string)Field(connectionParams, "bstrName");
-            var user = _data.Element("users").Elements().FirstOrDefault(u => (string)u.Attribute("name") == name);
+            user = _data.Element("users").Elements().FirstOrDefault(u => (string)u.Attribute("name") == name);
             if (user == null) return HR_E_LOGON_FAILED;
             if ((string)user.Attribute("password") != (string)Field(connectionParams, "bstrPassword")) return HR_E_USERNAME_PASSWORD_DOESNT_MATCH;
 
@@ -189,8 +199,9 @@ namespace RvnHost
                 var requestResult = (RequestResult)result;
                 lock (Server._lock)
                 {
-                    int hr = Server.LogOn(Params);
-                    requestResult.Result = hr != S_OK ? Failure(hr) : Server.Answer((IRvnNamedContainer)requestResult.Request);
+                    XElement user;
+                    int hr = Server.LogOn(Params, out user);
+                    requestResult.Result = hr != S_OK ? Failure(hr) : Server.Answer((IRvnNamedContainer)requestResult.Request, user);
                 }
             }
         }
@@ -215,10 +226,11 @@ namespace RvnHost
             return new Connection { Server = this, Params = connectionParams };
         }
 
-        IRvnNamedContainer Answer(IRvnNamedContainer request)
+        IRvnNamedContainer Answer(IRvnNamedContainer request, XElement user)
         {
             var computer = GuidField(request, "guidComputer");
-            var cameras = _data.Element("cameras").Elements().Where(c => computer == Guid.Empty || Id(c, "owner") == computer);
+            var cameras = Allowed(user, _data.Element("cameras").Elements(), "cameras").Where(c => computer == Guid.Empty || Id(c, "owner") == computer);
+            var commands = Allowed(user, _data.Element("commands").Elements(), "commands");
             switch (request.GetContainerName())
             {
                 case "NCRequestComputers":
@@ -233,12 +245,12 @@ namespace RvnHost
                         "ncCompOwner", InfoComputer(Id(c, "owner")), "ncCompWriter", InfoComputer(Id(c, "writer")), "ncCompStorage", InfoComputer(Id(c, "storage"))))));
 
                 case "NCRequestUserCommand":
-                    return Nc("NCResultUserCommand", "UserEvents", Array(_data.Element("commands").Elements().Select(c => Nc("NCInfoUserCommand",
+                    return Nc("NCResultUserCommand", "UserEvents", Array(commands.Select(c => Nc("NCInfoUserCommand",
                         "bstrName", (string)c.Attribute("name"), "guidEventID", Id(c), "dwEventOrder", (uint)c.Attribute("order")))));
 
                 case "NCExecUserCommand":
                     var commandId = GuidField(Field(request, "UserEvent"), "guidEventID");
-                    var command = _data.Element("commands").Elements().FirstOrDefault(c => Id(c) == commandId);
+                    var command = commands.FirstOrDefault(c => Id(c) == commandId);
                     if (command == null) return Nc("NCExecUserCommandResult", "hrResult", E_INVALIDARG);
                     Log(EventType("command"), LocalComputer, "Выполнена команда " + (string)command.Attribute("name"));
                     return Nc("NCExecUserCommandResult", "hrResult", S_OK);
@@ -369,11 +381,12 @@ namespace RvnHost
             lock (_lock)
             {
                 var connection = Field(request, "ncConectionParams");
-                int hr = LogOn(connection);
+                XElement user;
+                int hr = LogOn(connection, out user);
                 if (hr != S_OK) return Failure(hr);
 
                 var source = Field(request, "ncSource");
-                var camera = Camera(GuidField(source, "guidSource"));
+                var camera = Allowed(user, _data.Element("cameras").Elements(), "cameras").FirstOrDefault(c => Id(c) == GuidField(source, "guidSource"));
                 if (camera == null || Id(camera, "owner") != GuidField(Field(source, "ncCompOwner"), "ID")) return Failure(HR_E_WRONG_CAMERA);
 
                 bool isReplay = (bool)Field(request, "fReplay");
@@ -406,7 +419,8 @@ namespace RvnHost
         {
             lock (_lock)
             {
-                int hr = LogOn(Field(request, "ncConectionParams"));
+                XElement user;
+                int hr = LogOn(Field(request, "ncConectionParams"), out user);
                 if (hr != S_OK) throw Error(hr);
                 Stop(FindTranslation(request));
             }
@@ -417,7 +431,8 @@ namespace RvnHost
             lock (_lock)
             {
                 var connection = Field(request, "ncConectionParams");
-                int hr = LogOn(connection);
+                XElement user;
+                int hr = LogOn(connection, out user);
                 if (hr != S_OK) throw Error(hr);
                 var session = (string)Field(connection, "bstrUserSessionId");
                 var channel = (string)Field(request, "bstrChannelId");
@@ -435,7 +450,8 @@ namespace RvnHost
             lock (_lock)
             {
                 var connection = Field(request, "ncConectionParams");
-                int hr = LogOn(connection);
+                XElement user;
+                int hr = LogOn(connection, out user);
                 if (hr != S_OK) throw Error(hr);
                 var session = (string)Field(connection, "bstrUserSessionId");
                 var channel = (string)Field(request, "bstrChannelId");

@@ -17,21 +17,21 @@ using Xunit;
 public class ServiceTests
 {
     const string User = "operator", Password = "operator1";
-    static readonly Guid Entrance = new Guid("22FED85E-3355-4E74-9811-947B22EEA084"), Server1 = new Guid("BAFC863D-6DEC-4EE1-9C84-8598FDB2755E");
-    static readonly Guid Parking = new Guid("A6A3894B-91CC-4EEF-B903-3626323CEFBA");
+    internal static readonly Guid Entrance = new Guid("22FED85E-3355-4E74-9811-947B22EEA084"), Server1 = new Guid("BAFC863D-6DEC-4EE1-9C84-8598FDB2755E");
+    internal static readonly Guid Parking = new Guid("A6A3894B-91CC-4EEF-B903-3626323CEFBA");
     static readonly Guid EntrancePtz = new Guid("AFE53267-1492-4EFC-BC46-E93B8475A1D9");
 
     readonly string _session = Guid.NewGuid().ToString("N");
 
     static readonly EndpointAddress Address = new EndpointAddress((string)XDocument.Load(Path.Combine(ProgramFixture.Root, "site/web.config")).Descendants("endpoint").Single().Attribute("address"));
 
-    static T Call<T>(Func<IAlrovelWcfService, T> call)
+    internal static T Call<T>(Func<IAlrovelWcfService, T> call)
     {
         using (var factory = new ChannelFactory<IAlrovelWcfService>(new BasicHttpBinding(), Address))
             return call(factory.CreateChannel());
     }
 
-    static T CallService<T>(Func<RvnService.IRvnWcfService, T> call)
+    internal static T CallService<T>(Func<RvnService.IRvnWcfService, T> call)
     {
         using (var factory = new ChannelFactory<RvnService.IRvnWcfService>(new BasicHttpBinding(), Address))
             return call(factory.CreateChannel());
