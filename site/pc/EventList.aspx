@@ -78,7 +78,7 @@
                 <p class="EmptyList"><%= Resources.Resources.EventsList_EmptyList %></p>
             </EmptyDataTemplate>
         </asp:ListView>
-        <asp:ObjectDataSource ID="ObjectDataSource1" runat="server" TypeName="SimpleBusinesObject" SelectMethod="Select" SelectCountMethod="SelectCount" EnablePaging="true">
+        <alrovel:PostBackObjectDataSource ID="ObjectDataSource1" runat="server" TypeName="SimpleBusinesObject" SelectMethod="Select" SelectCountMethod="SelectCount" EnablePaging="true">
             <SelectParameters>
                 <asp:ControlParameter Name="allRecordsCountValue" ControlID="RecordsCountField" PropertyName="Value" />
                 <asp:ControlParameter Name="requestIdValue" ControlID="RequestIdField" PropertyName="Value" />
@@ -86,7 +86,7 @@
                 <asp:ProfileParameter Name="password" PropertyName="Password" />
                 <asp:Parameter Name="webService" />
             </SelectParameters>
-        </asp:ObjectDataSource>
+        </alrovel:PostBackObjectDataSource>
     </form>
 </body>
 </html>
