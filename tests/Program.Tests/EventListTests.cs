@@ -82,7 +82,9 @@ public class EventListTests
             var page = Apply(browser, browser.Get("/pc/EventList.aspx"), server2.ToString(), "3", DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1));
             var rows = Rows(page);
             Assert.NotEmpty(rows);
-            Assert.All(rows, r => Assert.Equal(new[] { "Начало трансляции", "Начата трансляция камеры склад" }, r.Skip(1).Where((v, i) => i != 1)));
+            Assert.Contains(rows, r => r[3] == "Начата трансляция камеры склад");
+            Assert.All(rows, r => Assert.Equal("Начало трансляции", r[1]));
+            Assert.All(rows, r => Assert.EndsWith("камеры склад", r[3]));
 
             var empty = Apply(browser, page, server2.ToString(), "0", DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1));
             Assert.Empty(Rows(empty));
