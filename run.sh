@@ -13,7 +13,9 @@ FASTCGI_PORT=19000
 stop() {
     for name in nginx fastcgi host; do
         if [ -f "$RUN/$name.pid" ]; then
-            kill "$(cat "$RUN/$name.pid")" 2>/dev/null || true
+            pid=$(cat "$RUN/$name.pid")
+            kill "$pid" 2>/dev/null || true
+            while kill -0 "$pid" 2>/dev/null; do sleep 0.2; done
             rm -f "$RUN/$name.pid"
         fi
     done

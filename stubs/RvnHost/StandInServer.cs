@@ -415,13 +415,26 @@ namespace RvnHost
             }
         }
 
+        /// <summary>
+        /// The translations of the request's channel in its connection's session; a connection
+        /// that does not log on fails with its code.
+        /// </summary>
+        List<Translation> ChannelOf(object request)
+        {
+            var connection = Field(request, "ncConectionParams");
+            XElement user;
+            int hr = LogOn(connection, out user);
+            if (hr != S_OK) throw Error(hr);
+            var session = (string)Field(connection, "bstrUserSessionId");
+            var channel = (string)Field(request, "bstrChannelId");
+            return _translations.Where(t => t.Session == session && t.Channel == channel).ToList();
+        }
+
         public void StopTranslation(object request)
         {
             lock (_lock)
             {
-                XElement user;
-                int hr = LogOn(Field(request, "ncConectionParams"), out user);
-                if (hr != S_OK) throw Error(hr);
+                ChannelOf(request);
                 Stop(FindTranslation(request));
             }
         }
@@ -430,13 +443,7 @@ namespace RvnHost
         {
             lock (_lock)
             {
-                var connection = Field(request, "ncConectionParams");
-                XElement user;
-                int hr = LogOn(connection, out user);
-                if (hr != S_OK) throw Error(hr);
-                var session = (string)Field(connection, "bstrUserSessionId");
-                var channel = (string)Field(request, "bstrChannelId");
-                foreach (var translation in _translations.Where(t => t.Session == session && t.Channel == channel).ToList())
+                foreach (var translation in ChannelOf(request))
                     Stop(translation);
             }
         }
@@ -449,16 +456,9 @@ namespace RvnHost
         {
             lock (_lock)
             {
-                var connection = Field(request, "ncConectionParams");
-                XElement user;
-                int hr = LogOn(connection, out user);
-                if (hr != S_OK) throw Error(hr);
-                var session = (string)Field(connection, "bstrUserSessionId");
-                var channel = (string)Field(request, "bstrChannelId");
                 var now = DateTime.Now;
-
                 var blocks = new List<object>();
-                foreach (var t in _translations.Where(t => t.Session == session && t.Channel == channel))
+                foreach (var t in ChannelOf(request))
                 {
                     long made = t.FramesMade(now);
                     long lastBlock = (made - 1) / t.FramesInBlock;
