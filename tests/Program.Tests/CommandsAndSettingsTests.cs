@@ -104,7 +104,7 @@ public class CommandsAndSettingsTests
             browser.SignIn();
             PageAssert.RedirectsTo("/mobile/UserSettings.aspx", Save(browser, "DesignSelectorDropDownList", "Mobile"));
             PageAssert.RedirectsTo("/mobile/default.aspx", browser.Get("/default.aspx"));
-            Assert.Equal(1, Regex.Matches(browser.Get("/mobile/UserSettings.aspx").Html, "<option selected=\"selected\" value=\"Mobile\">").Count);
+            Assert.Contains("<option selected=\"selected\" value=\"Mobile\">", browser.Get("/mobile/UserSettings.aspx").Html);
 
             PageAssert.RedirectsTo("/pc/UserSettings.aspx", Save(browser, "DesignSelectorDropDownList", "Pc"));
             PageAssert.RedirectsTo("/pc/default.aspx", browser.Get("/default.aspx"));
