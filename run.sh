@@ -1,6 +1,7 @@
 #!/bin/bash
 # Starts the whole program on this machine: the stand-in video server with RvnService
-# (stubs/RvnHost), then the web site (site/) under fastcgi-mono-server4 behind nginx on 127.0.0.1.
+# (stubs/RvnHost), then the web site (site/) as the application /web/ under fastcgi-mono-server4
+# behind nginx on 127.0.0.1; the server's root / sends the visitor on to /web/.
 #   bash run.sh         start, and print the address
 #   bash run.sh stop    stop all three
 set -e
@@ -45,7 +46,7 @@ nohup mono out/host/RvnHost.exe > "$RUN/host.log" 2>&1 &
 echo $! > "$RUN/host.pid"
 wait_for http://127.0.0.1:18731/RvnService
 
-TMPDIR=$RUN/tmp MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$ROOT/site" /socket=tcp:127.0.0.1:$FASTCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
+TMPDIR=$RUN/tmp MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/web/:"$ROOT/site" /socket=tcp:127.0.0.1:$FASTCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 
 cat > "$RUN/nginx.conf" <<EOF
@@ -62,12 +63,15 @@ http {
     scgi_temp_path $RUN/tmp;
     server {
         listen 127.0.0.1:$SITE_PORT;
-        root $ROOT/site;
-        index default.aspx;
-        location ~ ^/(bin|App_Data)/ { deny all; }
-        location ~ \.(aspx|ashx|axd)$ {
+        location = / { return 302 /web/; }
+        location /web/ {
+            alias $ROOT/site/;
+            index default.aspx;
+        }
+        location ~ ^/web/(bin|App_Data)/ { deny all; }
+        location ~ ^/web(/.*\.(aspx|ashx|axd))$ {
             include /etc/nginx/fastcgi_params;
-            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_param SCRIPT_FILENAME $ROOT/site\$1;
             fastcgi_param PATH_INFO "";
             fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
         }
@@ -75,5 +79,5 @@ http {
 }
 EOF
 nginx -p "$RUN" -c "$RUN/nginx.conf"
-wait_for http://127.0.0.1:$SITE_PORT/pc/login.aspx -f
-echo "Program started: http://127.0.0.1:$SITE_PORT/"
+wait_for http://127.0.0.1:$SITE_PORT/web/pc/login.aspx -f
+echo "Program started: http://127.0.0.1:$SITE_PORT/web/"

@@ -37,14 +37,15 @@ public class Browser : IDisposable
 
     public Browser(string userAgent = "Mozilla/5.0 (X11; Linux x86_64)")
     {
-        _client = new HttpClient(new HttpClientHandler { CookieContainer = _cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(ProgramFixture.Site) };
+        _client = new HttpClient(new HttpClientHandler { CookieContainer = _cookies, AllowAutoRedirect = false });
         _client.DefaultRequestHeaders.Add("User-Agent", userAgent);
         _client.DefaultRequestHeaders.Add("Accept-Language", "ru-RU");
     }
 
     Page Send(string path, HttpContent form)
     {
-        var response = form == null ? _client.GetAsync(path).Result : _client.PostAsync(path, form).Result;
+        var url = path.StartsWith("http:") ? path : ProgramFixture.Site + path;
+        var response = form == null ? _client.GetAsync(url).Result : _client.PostAsync(url, form).Result;
         return new Page
         {
             Path = path.Split('?')[0],
@@ -66,8 +67,9 @@ public class Browser : IDisposable
     /// </summary>
     public Page Open(string path)
     {
-        var page = Get(path);
-        while (page.Location != null) page = Get(new Uri(new Uri(ProgramFixture.Site + path), page.Location).PathAndQuery);
+        var url = new Uri(ProgramFixture.Site + path);
+        var page = Get(url.ToString());
+        while (page.Location != null) page = Get((url = new Uri(url, page.Location)).ToString());
         return page;
     }
 

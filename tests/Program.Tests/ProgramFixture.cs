@@ -10,7 +10,7 @@ using Xunit;
 public class ProgramFixture : IDisposable
 {
     public static readonly string Root = FindRoot();
-    public const string Site = "http://127.0.0.1:18080";
+    public const string Site = "http://127.0.0.1:18080/web";
 
     static string FindRoot()
     {

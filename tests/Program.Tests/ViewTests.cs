@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
@@ -163,12 +164,15 @@ public class ViewTests
     }
 
     [Fact]
-    public void HandlersAnswerAnErrorToASignedOutUser()
+    public void HandlersAnswerAnErrorAndPagesSendToSignInASignedOutUser()
     {
         using (var browser = new Browser())
         {
             foreach (var handler in new[] { "SourceCommandHandler.ashx?stopChannelId=c", "SourceListCommandHandler.ashx?command=getlist", "FramesHandler.ashx?channelId=c" })
                 Assert.Equal("Error:Пользователь вышел из системы.", browser.Get("/pc/" + handler).Html);
+            var page = browser.Open("/mobile/EventList.aspx");
+            Assert.Equal(HttpStatusCode.OK, page.Status);
+            Assert.EndsWith("/web/pc/login.aspx", page.Path);
         }
     }
 }
