@@ -7,11 +7,12 @@ function VideoGrid(profileXml, listName, isReplay, showTitles, names) {
     var profile = new DOMParser().parseFromString(profileXml, 'text/xml');
     var lists = profile.getElementsByTagName('CameraSettingsList');
     var list = null;
+    listName = listName || '1x1';
     for (var i = 0; i < lists.length; i++) {
         if (isReplay || text(lists[i], 'Name') === listName) list = lists[i];
     }
     this.isReplay = isReplay;
-    this.listName = list ? text(list, 'Name') : (listName || '1x1');
+    this.listName = list ? text(list, 'Name') : listName;
     this.mode = list ? text(list, 'ModeName') : this.listName;
     this.channelId = 'channel' + Math.floor(Math.random() * 1e9);
     this.streams = [];

@@ -3,8 +3,10 @@ using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Alrovel;
+using Microsoft.Playwright;
 using Xunit;
 
 /// <summary>
@@ -112,6 +114,26 @@ public class ViewTests
             Assert.Equal(4, live.Elements("Source").Count());
             var records = XElement.Parse(browser.Get(handler + "command=getlist&selectSourceWithRecords=true").Html);
             Assert.Equal(new[] { "true", "true" }, records.Elements("Source").Select(s => (string)s.Element("IsRecord")));
+        }
+    }
+
+    [Fact]
+    public async Task ACameraChosenInTheSelectorForTheFirstWindowOfANewProfileIsShown()
+    {
+        using (var playwright = await Playwright.CreateAsync())
+        {
+            var chromium = await playwright.Chromium.LaunchAsync(new BrowserTypeLaunchOptions { ExecutablePath = "/usr/bin/chromium", Args = new[] { "--no-sandbox", "--disable-background-networking", "--disable-component-update" } });
+            var page = await chromium.NewPageAsync();
+            await page.GotoAsync(ProgramFixture.Site + "/pc/login.aspx");
+            await page.FillAsync("#Login2_UserName", "guard");
+            await page.FillAsync("#Login2_Password", "guard1");
+            await page.ClickAsync("#Login2_LoginButton");
+            await page.ClickAsync("text=Выберите видеокамеру");
+            await page.ClickAsync("text=Сервер-1");
+            await page.ClickAsync("text=Въезд");
+            await page.WaitForURLAsync("**/pc/observation.aspx");
+            await page.WaitForSelectorAsync("img[src*='FramesHandler.ashx']");
+            await chromium.CloseAsync();
         }
     }
 
