@@ -83,7 +83,7 @@
                 <asp:ControlParameter Name="allRecordsCountValue" ControlID="RecordsCountField" PropertyName="Value" />
                 <asp:ControlParameter Name="requestIdValue" ControlID="RequestIdField" PropertyName="Value" />
                 <asp:ProfileParameter Name="userName" PropertyName="UserName" />
-                <asp:ProfileParameter Name="password" PropertyName="Password" />
+                <asp:SessionParameter Name="password" SessionField="Password" />
                 <asp:Parameter Name="webService" />
             </SelectParameters>
         </alrovel:PostBackObjectDataSource>

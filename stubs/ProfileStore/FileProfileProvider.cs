@@ -1,7 +1,7 @@
 // Stand-in for ASP.NET's SQL Server profile provider, which kept the site's profiles: each
 // signed-in user's profile properties are kept in one XML file in the folder set by the provider's
 // "folder" attribute in web.config. Anonymous profiles are not kept. Properties that the profile
-// class declares itself (UserName, Password) come as ProviderSpecific and are kept as plain text.
+// class declares itself (UserName) come as ProviderSpecific and are kept as plain text.
 using System;
 using System.Collections.Specialized;
 using System.Configuration;

@@ -122,6 +122,11 @@ public class Browser : IDisposable
         return cookie == null ? null : cookie.Value;
     }
 
+    public void DropCookie(string name)
+    {
+        _cookies.GetCookies(new Uri(ProgramFixture.Site))[name].Expired = true;
+    }
+
     public void Dispose()
     {
         _client.Dispose();

@@ -25,7 +25,17 @@ public class SignInTests
             PageAssert.RedirectsTo("/pc/default.aspx", browser.SignIn());
             PageAssert.RedirectsTo("/pc/observation.aspx", browser.Get("/pc/default.aspx"));
             Assert.Contains("Въезд", ServiceTests.Call(c => c.GetVideoSourceList(browser.Cookie("ASP.NET_SessionId"), "operator", "operator1")).Select(s => s.Name));
+            Assert.DoesNotContain("operator1", StoredProfile("operator"));
+
+            // The password is kept in the session alone: a sign-in that outlives it is sent to sign in.
+            browser.DropCookie("ASP.NET_SessionId");
+            PageAssert.RedirectsTo("/pc/login.aspx", browser.Get("/pc/default.aspx"));
         }
+    }
+
+    static string StoredProfile(string user)
+    {
+        return File.ReadAllText(Path.Combine(ProgramFixture.Root, "site/App_Data/Profiles", user + ".xml"));
     }
 
     [Fact]
@@ -56,6 +66,7 @@ public class SignInTests
             Assert.Equal("0", (string)result.Element("HResult"));
             Assert.Equal("Вход выполнен успешно.", (string)result.Element("InfoDescription"));
             PageAssert.RedirectsTo("/pc/observation.aspx", browser.Get("/pc/default.aspx"));
+            Assert.DoesNotContain("guard1", StoredProfile("guard"));
         }
     }
 

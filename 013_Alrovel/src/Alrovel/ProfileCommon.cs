@@ -1,10 +1,12 @@
+using System.Web;
 using System.Web.Profile;
 
 namespace Alrovel
 {
     /// <summary>
     /// The user's profile: the service credentials kept at sign-in, and the per-computer
-    /// sub-profiles declared in web.config as ComputerProfileList.
+    /// sub-profiles declared in web.config as ComputerProfileList. The password is kept in the
+    /// user's session only, never in the profile store.
     /// </summary>
     public class ProfileCommon : ProfileBase
     {
@@ -16,8 +18,8 @@ namespace Alrovel
 
         public virtual string Password
         {
-            get { return (string)GetPropertyValue("Password"); }
-            set { SetPropertyValue("Password", value); }
+            get { return (string)HttpContext.Current.Session["Password"]; }
+            set { HttpContext.Current.Session["Password"] = value; }
         }
 
         public virtual ProfileCommon GetProfile(string username)
