@@ -109,6 +109,7 @@ public class ServiceTests
         var path = Call(c => c.ExtractFrame(_session, translation, (int)blocks[1].StartFrameNumber, User, Password));
         Assert.True(File.Exists(Path.Combine(ProgramFixture.Root, "site/frames", Path.GetFileName(path))));
 
+        Assert.Throws<FaultException<RvnService.RvnServiceOperationException>>(() => CallService(s => s.GetSessionList(User, "bad")));
         var session = CallService(s => s.GetSessionList(User, Password)).Single(x => x.SessionId == _session);
         Assert.Equal(1, session.ChannelCount);
         Assert.Equal(1, session.StreamCount);
@@ -140,6 +141,8 @@ public class ServiceTests
 
         Call(c => { c.StopVideoChannel(_session, "replay", User, Password); return 0; });
         Assert.Empty(Call(c => c.GetFramesBlockList(_session, "replay", 1, User, Password)));
+        Assert.Equal(unchecked((int)0x80041011), Fault(c => c.CloseSession(_session, User, "bad")).HResult);
+        Assert.Contains(CallService(s => s.GetSessionList(User, Password)), x => x.SessionId == _session);
         Call(c => { c.CloseSession(_session, User, Password); return 0; });
         Assert.DoesNotContain(CallService(s => s.GetSessionList(User, Password)), x => x.SessionId == _session);
     }

@@ -346,6 +346,12 @@ namespace RvnService
         {
             List<SessionInfo> sessionInfoList = new List<SessionInfo>();
 
+            // The server checks the credentials with a request in a session of its own, closed
+            // again before the list is read.
+            string checkSessionId = Guid.NewGuid().ToString("B");
+            ExecuteRequest(checkSessionId, new NamedContainerWrapper("NCRequestComputers"), userName, userPassword);
+            RvnServiceHost._translationManager.CloseSession(checkSessionId);
+
             object objSessionItems;
             try
             {
@@ -518,6 +524,8 @@ namespace RvnService
 
         public void CloseSession(string sessionId, string userName, string userPassword)
         {
+            // The server checks the credentials with a request in the session before it is closed.
+            ExecuteRequest(sessionId, new NamedContainerWrapper("NCRequestComputers"), userName, userPassword);
             RvnServiceHost._translationManager.CloseSession(sessionId);
         }
 
