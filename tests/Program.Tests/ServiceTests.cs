@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -173,6 +174,19 @@ public class ServiceTests
             return request;
         });
         Assert.Equal(unchecked((int)0x80070057), Fault(c => c.GetJournalCount(_session, closed, User, Password)).HResult);
+    }
+
+    [Fact]
+    public void AHostWhoseServiceCannotOpenFailsToStart()
+    {
+        // The started host holds the service's port, so a second one cannot open it.
+        using (var host = Process.Start(new ProcessStartInfo("mono", Path.Combine(ProgramFixture.Root, "out/host/RvnHost.exe")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+        {
+            var exited = host.WaitForExit(30000);
+            if (!exited) host.Kill();
+            Assert.True(exited);
+            Assert.NotEqual(0, host.ExitCode);
+        }
     }
 
     [Fact]

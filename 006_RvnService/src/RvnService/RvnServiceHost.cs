@@ -28,9 +28,10 @@ namespace RvnService
             }
             catch (Exception)
             {
-                // The open failure is swallowed; the handlers below are still stored.
+                // The host is aborted and the open failure goes on to the server that starts it.
                 if (_serviceHost != null)
                     _serviceHost.Abort();
+                throw;
             }
 
             _translationManager = (RvnESMediaTranslationManager)translationManagerPtr;
