@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using Xunit;
 
 /// <summary>
@@ -68,6 +69,14 @@ public class SignInTests
             PageAssert.RedirectsTo("/pc/observation.aspx", browser.Get("/pc/default.aspx"));
             Assert.DoesNotContain("guard1", StoredProfile("guard"));
         }
+
+        // A first language with a quality value, or one no culture has, keeps the site's culture.
+        foreach (var language in new[] { "ru;q=0.9", "zz-ZZ" })
+            using (var client = new HttpClient())
+            {
+                client.DefaultRequestHeaders.TryAddWithoutValidation("Accept-Language", language);
+                Assert.Equal("Error:Неверный пароль.", client.GetStringAsync(ProgramFixture.Site + "/Login.ashx?loginName=operator&loginPassword=bad").Result);
+            }
     }
 
     [Fact]
