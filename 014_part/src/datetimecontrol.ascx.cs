@@ -91,13 +91,14 @@ public class DateTimeControl : System.Web.UI.UserControl
         }
      
 
-        for (int i = 0; i < 24; i++)
+        // Items kept in view state from an earlier load are not added again.
+        for (int i = HoursList0.Items.Count; i < 24; i++)
         {
             this.HoursList0.Items.Add(i.ToString());
             this.HoursList1.Items.Add(i.ToString());
         }
 
-        for (int i = 0; i < 60; i++)
+        for (int i = MinList0.Items.Count; i < 60; i++)
         {
             
             this.MinList0.Items.Add(i.ToString());

@@ -82,6 +82,7 @@ public class EventListTests
             var page = Apply(browser, browser.Get("/pc/EventList.aspx"), server2.ToString(), "3", DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1));
             var rows = Rows(page);
             Assert.NotEmpty(rows);
+            Assert.Equal(24, Regex.Matches(Regex.Match(page.Html, "name=\"DateTimeLeft\\$HoursList0\".*?</select>", RegexOptions.Singleline).Value, "<option").Count);
             Assert.Contains(rows, r => r[3] == "Начата трансляция камеры склад");
             Assert.All(rows, r => Assert.Equal("Начало трансляции", r[1]));
             Assert.All(rows, r => Assert.EndsWith("камеры склад", r[3]));
