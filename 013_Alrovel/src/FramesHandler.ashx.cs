@@ -61,7 +61,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
                     }
 
                     string filePath = context.Server.MapPath("~/frames/" + fileName);
-                    using (FileStream fileStream = new FileStream(filePath, FileMode.Open))
+                    using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         long fileLength = fileStream.Length;
                         context.Response.AddHeader("Content-Disposition", headerName + "; filename=" + replaceNamePart);
