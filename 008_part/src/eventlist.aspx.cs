@@ -588,8 +588,9 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
                 break;
 
             case "Last":
-                // Start row of the last partial page. Example: 95 rows with PageSize 30 gives 90.
-                e.NewStartRowIndex = e.TotalRowCount - (e.TotalRowCount % e.Item.Pager.PageSize);
+                // Start row of the last page, full or partial. Example: 95 rows with PageSize 30
+                // gives 90, 90 rows give 60.
+                e.NewStartRowIndex = (e.TotalRowCount - 1) - ((e.TotalRowCount - 1) % e.Item.Pager.PageSize);
                 e.NewMaximumRows = e.Item.Pager.MaximumRows;
                 break;
         }
