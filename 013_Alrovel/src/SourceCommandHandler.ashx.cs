@@ -100,16 +100,18 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
                     // Пауза - "start" "pause"
                     case "stop":
                         {
-                            using (var service = new Alrovel.Service.AlrovelWcfServiceClient())
-                            {
-                                string UserName = ((ProfileCommon)context.Profile).UserName;
-                                string Password = ((ProfileCommon)context.Profile).Password;
-                                service.ExecuteReplayCommand(HttpContext.Current.Session.SessionID, translationId, strReplayCommand, DateTime.MinValue, UserName, Password);
-                            }
-
                             // Только ReplayCommand.Stop, прочие команды игнорируются
                             if ((!string.IsNullOrEmpty(strReplayTimeTicks) && "null" != strReplayTimeTicks) || !string.IsNullOrEmpty(strReplayTime))
                             {
+                                // A stop with a time is sent here and followed below by the move to
+                                // that time; a plain stop is sent once, below.
+                                using (var service = new Alrovel.Service.AlrovelWcfServiceClient())
+                                {
+                                    string UserName = ((ProfileCommon)context.Profile).UserName;
+                                    string Password = ((ProfileCommon)context.Profile).Password;
+                                    service.ExecuteReplayCommand(HttpContext.Current.Session.SessionID, translationId, strReplayCommand, DateTime.MinValue, UserName, Password);
+                                }
+
                                 strReplayCommand = @"setReplayTime";
                             }
                             break;
