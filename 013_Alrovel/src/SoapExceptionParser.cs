@@ -22,7 +22,7 @@ public class SoapExceptionParser
         {
             // remove exception object name
             // and return the rest of the message
-            return lines[0].Substring(
+            return lines[0].Substring(lines[0].IndexOf("System.Web.Services.Protocols.SoapException: ") +
                 "System.Web.Services.Protocols.SoapException: ".Length);
         }
 
