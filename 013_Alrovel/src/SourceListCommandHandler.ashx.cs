@@ -79,7 +79,8 @@ public class SourceListCommandHandler : IHttpHandler, System.Web.SessionState.IR
                         {
                             var arr = (c.GetVideoSourceWithRecordsList(System.Web.HttpContext.Current.Session.SessionID, userName, userPassword)).Where(item => item.Id == sourceid).Select(item => new Source(item));
                             source = arr.FirstOrDefault();
-                            source.IsRecord = true;
+                            if (source != null)
+                                source.IsRecord = true;
                         }
                         else
                         {
