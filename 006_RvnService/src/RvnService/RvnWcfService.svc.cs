@@ -220,7 +220,7 @@ namespace RvnService
                         PTLProtPresetNumber = (uint)ptlProtCapsWrapper["dwPTLProtPresetNumber"],
                         MaxActiveDuration = (uint)ptlProtCapsWrapper["dwMaxActiveDuration"],
                         HardActiveDuration = (uint)ptlProtCapsWrapper["dwHardActiveDuration"],
-                        CanMove = ptlProtCaps != 0,
+                        CanMove = true, // PTL_CAN_MOVE is 0x00000000: every PTZ device can move
                         CanDiagonalMove = (ptlProtCaps & 0x00000001) != 0,
                         CanFocus = (ptlProtCaps & 0x00000002) != 0,
                         CanZoom = (ptlProtCaps & 0x00000004) != 0,
