@@ -85,8 +85,17 @@ namespace Alrovel.Service
         EventTypesInfo[] GetEventTypesList(string sessionId, string userName, string userPassword);
     }
 
-    public class AlrovelWcfServiceClient : ClientBase<IAlrovelWcfService>, IAlrovelWcfService
+    public class AlrovelWcfServiceClient : ClientBase<IAlrovelWcfService>, IAlrovelWcfService, IDisposable
     {
+        /// <summary>
+        /// A faulted channel is aborted: closing it would throw and hide the error that faulted it.
+        /// </summary>
+        void IDisposable.Dispose()
+        {
+            if (State == CommunicationState.Faulted) Abort();
+            else Close();
+        }
+
         public ComputerInfo[] GetComputerList(string sessionId, string userName, string userPassword)
         {
             return Channel.GetComputerList(sessionId, userName, userPassword);
