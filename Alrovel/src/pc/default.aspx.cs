@@ -35,7 +35,7 @@ public partial class Default : System.Web.UI.Page {
         _userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
         Pages startpage = _userSubProfile.StartPage;
 
-        // _LastVal means resume the last page used. ModeLast may itself be Unknown, which is
+        // LastSelected means resume the last page used. ModeLast may itself be Unknown, which is
         // caught next.
         if (Pages.LastSelected == startpage) {
             startpage = _userSubProfile.ModeLast;

@@ -85,7 +85,7 @@ public partial class Observation : System.Web.UI.Page, IRequiresSessionState
             _userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
             _userSubProfile.ModeLast = Pages.Translation;
 
-            // An AjaxClone postback returns here and skips both the service call and the
+            // An Auto design postback returns here and skips both the service call and the
             // ObservationProfile write below.
             if ((_userSubProfile.PageDesign == PageDesign.Auto) && IsPostBack)
                 return;
