@@ -31,9 +31,7 @@ using System.ServiceModel;
                 string loginName = context.Request.Params["loginName"];
                 string loginPassword = context.Request.Params["loginPassword"];
 
-                if (!string.IsNullOrEmpty(loginName))
- 
-               if (Authenticate(loginName, loginPassword, context.Session))
+                if (!string.IsNullOrEmpty(loginName) && Authenticate(loginName, loginPassword, context.Session))
                 {
                     ProfileCommon prof = ((ProfileCommon)context.Profile).GetProfile(loginName);
                     prof.UserName = loginName;
@@ -66,18 +64,9 @@ using System.ServiceModel;
                         Message = Resources.Resources.Login_cs_WrongPasswordError
                     });
 
-                AlrovelWcfServiceClient client = new AlrovelWcfServiceClient();
-                string login = loginString;
-                string password = passwordString;
-
-                try
+                using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
                 {
-                    client.OpenSession(System.Web.HttpContext.Current.Session.SessionID, login, password);
-                }
-                finally
-                {
-                    if (client != null)
-                        ((IDisposable)client).Dispose();
+                    client.OpenSession(System.Web.HttpContext.Current.Session.SessionID, loginString, passwordString);
                 }
                 authSuccessfull = true;
             }
