@@ -5,13 +5,11 @@ public static class CommandResultUtils
 {
     public static XElement ToXElement(this CommandResult commandResult)
     {
-        XElement commandResultXml = new XElement("CommandResult", 
+        return new XElement("CommandResult", 
             new XElement("BlockNumber", commandResult.BlockNumber), 
             new XElement("FrameNumber", commandResult.FrameNumber),
             new XElement("CustomerId", commandResult.CustomerId), 
             new XElement("HResult", commandResult.HResult), 
             new XElement("InfoDescription", commandResult.InfoDescription));
-
-        return commandResultXml;
     }
 }

@@ -81,7 +81,6 @@ public class SimpleBusinesObject
             throw new ArgumentException("allRecordsCountValue");
         }
 
-        var allRecordsCount = int.Parse(allRecordsCountValue);
-        return allRecordsCount;
+        return int.Parse(allRecordsCountValue);
     }
 }

@@ -9,13 +9,13 @@ using Alrovel;
 public class _Default : Page, IRequiresSessionState {
     protected new ProfileCommon Profile {
         get {
-            return (ProfileCommon)((HttpContext) this.Context).Profile;
+            return (ProfileCommon)Context.Profile;
         }
     }
 
     protected new global::ASP.global_asax ApplicationInstance {
         get {
-            return (global::ASP.global_asax)((HttpContext) this.Context).ApplicationInstance;
+            return (global::ASP.global_asax)Context.ApplicationInstance;
         }
     }
 

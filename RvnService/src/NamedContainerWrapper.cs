@@ -110,13 +110,11 @@ public class NamedContainerWrapper
             var sizeOf = Marshal.SizeOf(val);
             if (sizeOf == 4)
             {
-                var valPtr = (IntPtr)val;
-                val = valPtr.ToInt32();
+                val = ((IntPtr)val).ToInt32();
             }
             else if (sizeOf == 8)
             {
-                var valPtr = (IntPtr)val;
-                val = valPtr.ToInt64();
+                val = ((IntPtr)val).ToInt64();
             }
         }
 

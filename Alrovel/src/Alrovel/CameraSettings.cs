@@ -463,16 +463,12 @@ namespace Alrovel
         /// </summary>
         public CameraSettings GetCamera(Guid sourceId)
         {
-            var cameraSetting = _cameraList.FirstOrDefault(item => item.Camera.Id == sourceId);
-
-            return cameraSetting;
+            return _cameraList.FirstOrDefault(item => item.Camera.Id == sourceId);
         }
 
         public CameraSettings GetCamera(int windowNumber)
         {
-            var cameraSetting = _cameraList.FirstOrDefault(item => item.WindowNumber == windowNumber);
-
-            return cameraSetting;
+            return _cameraList.FirstOrDefault(item => item.WindowNumber == windowNumber);
         }
 
         public void RemoveByWindowNumber(int windowNumber)
@@ -503,8 +499,7 @@ namespace Alrovel
 
                 using (var xtr = System.Xml.XmlReader.Create(memStm))
                 {
-                    var xml = System.Xml.Linq.XElement.Load(xtr);
-                    return xml;
+                    return System.Xml.Linq.XElement.Load(xtr);
                 }
             }
         }

@@ -135,7 +135,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
                 }
                 catch (TimeoutException ex)
                 {
-                    context.Response.Write("Error:" + ex.Message.ToString());
+                    context.Response.Write("Error:" + ex.Message);
                 }
                 catch (FaultException<AlrovelServiceOperationException> ex)
                 {
@@ -144,7 +144,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
 
                 catch (FaultException ex)
                 {
-                    context.Response.Write("Error:" + ex.Message.ToString());
+                    context.Response.Write("Error:" + ex.Message);
                 }
                 catch (Exception ex)
                 {
@@ -222,7 +222,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
 
             if (item != null)
             {
-                trans.Append((item.DstBigLetter));
+                trans.Append(item.DstBigLetter);
             }
             else
             {
@@ -230,11 +230,11 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
 
                 if (item != null)
                 {
-                    trans.Append((item.DstLetter));
+                    trans.Append(item.DstLetter);
                 }
                 else
                 {
-                    trans.Append((curChar));
+                    trans.Append(curChar);
                 }
             }
 

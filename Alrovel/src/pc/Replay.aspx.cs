@@ -95,7 +95,7 @@ public class Replay : System.Web.UI.Page, IRequiresSessionState
 
 		// A missing layout name falls back to "1x1".
 		if (string.IsNullOrEmpty(_userSubProfile.Replay.SourceList.Name))
-			_userSubProfile.Replay.SourceList.Name = ("1x1");
+			_userSubProfile.Replay.SourceList.Name = "1x1";
 
         DateTimeControl1.SelectedTime = _userSubProfile.Replay.ReplayDate;
         DateTimeControl2.SelectedTime = _userSubProfile.Replay.ReplayDate;

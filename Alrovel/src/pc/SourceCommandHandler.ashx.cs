@@ -126,14 +126,12 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
                 {
                     if (!string.IsNullOrEmpty(strReplayTimeTicks) && "null" != strReplayTimeTicks)
                     {
-                        DateTime time = DateTime.FromFileTimeUtc(Int64.Parse(strReplayTimeTicks));
-                        replayCurrentTime = time;
+                        replayCurrentTime = DateTime.FromFileTimeUtc(Int64.Parse(strReplayTimeTicks));
                     }
                     else if (!string.IsNullOrEmpty(strReplayTime))
                     {
-                        DateTime time = DateTime.Parse(strReplayTime);
-                        replayCurrentTime = time;
-                        _userSubProfile.Replay.ReplayDate = time;
+                        replayCurrentTime = DateTime.Parse(strReplayTime);
+                        _userSubProfile.Replay.ReplayDate = replayCurrentTime;
                     }
                 }
                 
@@ -249,11 +247,11 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
         }
         catch (System.ServiceModel.FaultException clientException)
         {
-            context.Response.Write("Error:" + clientException.Message.ToString());
+            context.Response.Write("Error:" + clientException.Message);
         }
         catch (System.TimeoutException timeoutException)
         {
-            context.Response.Write("Error:" + timeoutException.Message.ToString());
+            context.Response.Write("Error:" + timeoutException.Message);
         }
         catch (System.Exception)
         {

@@ -77,15 +77,13 @@ public class SourceListCommandHandler : IHttpHandler, System.Web.SessionState.IR
                         string userPassword = ((ProfileCommon)context.Profile).Password;
                         if (isRe)
                         {
-                            var arr = (c.GetVideoSourceWithRecordsList(System.Web.HttpContext.Current.Session.SessionID, userName, userPassword)).Where(item => item.Id == sourceid).Select(item => new Source(item));
-                            source = arr.FirstOrDefault();
+                            source = c.GetVideoSourceWithRecordsList(System.Web.HttpContext.Current.Session.SessionID, userName, userPassword).Where(item => item.Id == sourceid).Select(item => new Source(item)).FirstOrDefault();
                             if (source != null)
                                 source.IsRecord = true;
                         }
                         else
                         {
-                            var arr = (c.GetVideoSourceList(System.Web.HttpContext.Current.Session.SessionID, userName, userPassword)).Where(item => item.Id == sourceid).Select(item => new Source(item));
-                            source = arr.FirstOrDefault();
+                            source = c.GetVideoSourceList(System.Web.HttpContext.Current.Session.SessionID, userName, userPassword).Where(item => item.Id == sourceid).Select(item => new Source(item)).FirstOrDefault();
                         }
                     }
                     if (source == null)
@@ -156,7 +154,7 @@ public class SourceListCommandHandler : IHttpHandler, System.Web.SessionState.IR
             }
             catch (TimeoutException ex)
             {
-                context.Response.Write("Error:" + ex.Message.ToString());
+                context.Response.Write("Error:" + ex.Message);
             }
             catch (FaultException<AlrovelServiceOperationException> ex)
             {
@@ -164,7 +162,7 @@ public class SourceListCommandHandler : IHttpHandler, System.Web.SessionState.IR
             }
             catch (FaultException ex)
             {
-                context.Response.Write("Error:" + ex.Message.ToString());
+                context.Response.Write("Error:" + ex.Message);
             }
             catch (Exception)
             {

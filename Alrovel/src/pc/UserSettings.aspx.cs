@@ -40,7 +40,7 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
     {
         get
         {
-            return ((ProfileCommon)this.Context.Profile);
+            return (ProfileCommon)this.Context.Profile;
         }
     }
 
@@ -155,9 +155,6 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
         int rowsPerPage = int.Parse(ELRowCountList.SelectedValue);
         bool IsCameraTitleVisible = IsCameraTitleVisibleCheckBox.Checked;
 
-        // use selected design!
-        PageDesign usePCdefaultOrIndividualValue = newDesign;
-
         // This flag is updated whether or not the other settings are overwritten.
         this._userGenericSubProfile.UseGeneralSettings = !UseIndividualSettingsCheckBox.Checked;
 
@@ -171,7 +168,7 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
             // ... overwrite data...
             userSubProfile.StartPage = startPageNumber;
             userSubProfile.EventJournal.PageSize = rowsPerPage;
-            userSubProfile.PageDesign = usePCdefaultOrIndividualValue;
+            userSubProfile.PageDesign = newDesign;
             userSubProfile.IsCameraTitleVisible = IsCameraTitleVisible;
         }
         else

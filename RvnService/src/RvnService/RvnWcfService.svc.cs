@@ -280,7 +280,7 @@ namespace RvnService
 
             // Prepare request
             NamedContainerWrapper ncRequest = new NamedContainerWrapper("NCRequestFrameBlocks", new KeyValuePair<string, object>("ncConectionParams", ncConnectionParams.NContainer),
-                                                                                                     new KeyValuePair<string, object>("bstrChannelId", channelId.ToString()),
+                                                                                                     new KeyValuePair<string, object>("bstrChannelId", channelId),
                                                                                                      new KeyValuePair<string, object>("dwLastBlockCount", lastBlocksCount));
 
             object ncResult;
