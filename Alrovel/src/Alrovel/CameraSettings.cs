@@ -80,11 +80,6 @@ namespace Alrovel
                 return true;
             }
 
-            if (Id == other.Id && OwnerId == other.OwnerId)
-            {
-                return true;
-            }
-
             return false;
         }
 
