@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace Alrovel
@@ -38,13 +41,6 @@ namespace Alrovel
                 DataPager.SetPageProperties(args.NewStartRowIndex, args.NewMaximumRows, true);
         }
     }
-}
-
-namespace Alrovel
-{
-    using System;
-    using System.Collections;
-    using System.Web.UI;
 
     /// <summary>
     /// Mono's ObjectDataSource does not stop at a select or count method failure that the page
