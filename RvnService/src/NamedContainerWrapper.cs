@@ -14,12 +14,12 @@ public class NamedContainerWrapper
         NContainer = (IRvnNamedContainer)new RVNTLLib.RvnNamedContainerClass();
         NContainer.Initialize(ncName, "", 0);
 
-        foreach (string filedName in fieldsList)
+        foreach (string fieldName in fieldsList)
         {
             // Each field is created with a placeholder object so that it exists; IsFieldExist is
             // then true for it.
             object value = new object();
-            NContainer.Add(filedName, value);
+            NContainer.Add(fieldName, value);
         }
 
         _ncContainerName = ncName;

@@ -3,7 +3,7 @@ using RVNTLOLECompatibleLib;
 
 public static class RvnArrayUtils
 {
-    public static IEnumerable<object> GetEnumerator(this IRvnArray rvnArray)
+    public static IEnumerable<object> GetItems(this IRvnArray rvnArray)
     {
         // The size is read once, so items added during enumeration are not visited.
         var count = rvnArray.GetSize();

@@ -95,7 +95,7 @@ public class RvnArrayWrapper : IEnumerable<object>
     {
         if (_array != null)
         {
-            return RvnArrayUtils.GetEnumerator(_array).GetEnumerator();
+            return RvnArrayUtils.GetItems(_array).GetEnumerator();
         }
 
         return new List<object>().GetEnumerator();

@@ -154,7 +154,7 @@ namespace RvnService
                 NamedContainerWrapper ncCompWriter = new NamedContainerWrapper(ncInfoSourcesWithRecords["ncCompWriter"], "InfoComputer");
                 NamedContainerWrapper ncCompStorage = new NamedContainerWrapper(ncInfoSourcesWithRecords["ncCompStorage"], "InfoComputer");
 
-                VideoSource ncSource = new VideoSource
+                VideoSource videoSource = new VideoSource
                 {
                     Name = (string)ncInfoSourcesWithRecords["bstrName"],
                     Id = new Guid((string)ncInfoSourcesWithRecords["guidSource"]),
@@ -167,7 +167,7 @@ namespace RvnService
                     StorageComputerName = (string)ncCompStorage["Name"]
                 };
 
-                defaultList.Add(ncSource);
+                defaultList.Add(videoSource);
             }
 
             return defaultList;
@@ -189,7 +189,7 @@ namespace RvnService
             {
                 NamedContainerWrapper ncInfoSource = new NamedContainerWrapper(objSource, "NCInfoSource");
                 NamedContainerWrapper ncCompOwner = new NamedContainerWrapper(ncInfoSource["ncCompOwner"], "InfoComputer");
-                VideoSource ncSource = new VideoSource
+                VideoSource videoSource = new VideoSource
                 {
                     Id = new Guid((string)ncInfoSource["guidSource"]),
                     OwnerId = new Guid((string)ncCompOwner["ID"]),
@@ -260,9 +260,9 @@ namespace RvnService
                         telemetryDevice.Traces.Add(trace);
                     }
 
-                    ncSource.TelemetryDevice = telemetryDevice;
+                    videoSource.TelemetryDevice = telemetryDevice;
                 }
-                defaultList.Add(ncSource);
+                defaultList.Add(videoSource);
             }
 
             return defaultList;
@@ -685,20 +685,20 @@ namespace RvnService
             object ncResult = ExecuteRequest(sessionId, ncRequest, userName, userPassword);
 
             NamedContainerWrapper ncResultWrapper = new NamedContainerWrapper(ncResult, "NCResultELog");
-            RvnArrayWrapper ncEventWrapper = new RvnArrayWrapper(ncResultWrapper["Events"]);
+            RvnArrayWrapper ncEventArrayWrapper = new RvnArrayWrapper(ncResultWrapper["Events"]);
 
-            foreach (Object objCriteria in ncEventWrapper)
+            foreach (Object objEvent in ncEventArrayWrapper)
             {
-                NamedContainerWrapper ncCriteriaWrapper = new NamedContainerWrapper(objCriteria, "NCInfoELog");
-                var eventType = (UInt32)ncCriteriaWrapper["dwType"];
-                RvnJournalRecord criteria = new RvnJournalRecord
+                NamedContainerWrapper ncEventWrapper = new NamedContainerWrapper(objEvent, "NCInfoELog");
+                var eventType = (UInt32)ncEventWrapper["dwType"];
+                RvnJournalRecord record = new RvnJournalRecord
                 {
-                    ID = (int)(uint)ncCriteriaWrapper["dwEventID"],
-                    Description = (string)ncCriteriaWrapper["bstrDescription"],
-                    Date = DateTime.FromOADate((double)ncCriteriaWrapper["dtTime"]),
-                    EventType = (string)ncCriteriaWrapper["bstrType"]
+                    ID = (int)(uint)ncEventWrapper["dwEventID"],
+                    Description = (string)ncEventWrapper["bstrDescription"],
+                    Date = DateTime.FromOADate((double)ncEventWrapper["dtTime"]),
+                    EventType = (string)ncEventWrapper["bstrType"]
                 };
-                defaultList.Add(criteria);
+                defaultList.Add(record);
             }
 
             return defaultList;
@@ -816,17 +816,17 @@ namespace RvnService
         /// </summary>
         /// <param name="hResult">Код ошибки</param>
         /// <returns></returns>
-        private string GetPtzErrorDescription(int hResult, uint PTL_COMMAND)
+        private string GetPtzErrorDescription(int hResult, uint ptlCommand)
         {
             string errorDescription = string.Empty;
 
             if (E_INVALIDARG == hResult)
             {
-                if (PTL_CMD_DEV_GET_TRACE_LIST == PTL_COMMAND)
+                if (PTL_CMD_DEV_GET_TRACE_LIST == ptlCommand)
                 {
                     errorDescription = Resources.WebService_PtzError_PatrolDoesNotExist;
                 }
-                else if (PTL_CMD_DEV_PRESET_CLR == PTL_COMMAND)
+                else if (PTL_CMD_DEV_PRESET_CLR == ptlCommand)
                 {
                     errorDescription = Resources.WebService_PtzError_PresetDoesNotExist;
                 }
