@@ -63,19 +63,19 @@ public static class CameraListUtils
             Src = "../pics/collapse1.png"
         };
         collapseButton.Attributes.Add("style", "display: none");
-        var expandButtonCell = new TableCell();
-        expandButtonCell.Controls.Add(collapseButton);
+        var collapseButtonCell = new TableCell();
+        collapseButtonCell.Controls.Add(collapseButton);
 
         // expand button
-        var button = new HtmlImage
+        var expandButton = new HtmlImage
         {
             ID = "expandButton_" + itemNumber,
             Src = "../pics/expand1.png"
         };
-        button.Attributes.Add("style", showExpander ? "display: inline" : "display: none");
+        expandButton.Attributes.Add("style", showExpander ? "display: inline" : "display: none");
 
-        var expandImageCell = new TableCell();
-        expandImageCell.Controls.Add(button);
+        var expandButtonCell = new TableCell();
+        expandButtonCell.Controls.Add(expandButton);
 
         var expandField = new HiddenField
         {
@@ -87,8 +87,8 @@ public static class CameraListUtils
         expandFieldCell.Controls.Add(expandField);
 
         var row = new TableRow { HorizontalAlign = HorizontalAlign.Right };
+        row.Cells.Add(collapseButtonCell);
         row.Cells.Add(expandButtonCell);
-        row.Cells.Add(expandImageCell);
         row.Cells.Add(expandFieldCell);
 
         var table = new Table {Width = new Unit("100%"), CssClass = cssClass};
@@ -143,8 +143,8 @@ public static class CameraListUtils
             Value = isChecked ? "1" : "0"
         };
 
-        var chekedFieldCell = new TableCell();
-        chekedFieldCell.Controls.Add(checkedField);
+        var checkedFieldCell = new TableCell();
+        checkedFieldCell.Controls.Add(checkedField);
 
         var parentField = new HiddenField
         {
@@ -160,7 +160,7 @@ public static class CameraListUtils
         row.Cells.Add(checkedCheckboxCell);
         row.Cells.Add(uncheckedCheckboxCell);
         row.Cells.Add(middleCheckedCheckboxCell);
-        row.Cells.Add(chekedFieldCell);
+        row.Cells.Add(checkedFieldCell);
         row.Cells.Add(parentFieldCell);
 
         var table = new Table { Width = new Unit("100%"), CssClass = cssClass };

@@ -79,7 +79,7 @@ DateTimeItem.prototype.close = function () {
 };
 
 // Closes the pop-up on a click outside it and outside the button that opens it.
-DateTimeItem.prototype.checkCalednarClosed = function (event) {
+DateTimeItem.prototype.checkCalendarClosed = function (event) {
     var panel = document.getElementById(this.panelId);
     var button = document.getElementById(this.imageButtonId);
     if (panel.style.display !== 'none' && !panel.contains(event.target) && !button.contains(event.target)) this.close();

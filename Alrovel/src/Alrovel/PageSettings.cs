@@ -92,12 +92,12 @@ namespace Alrovel
             return sourceList;
         }
 
-        public void RefreshSourceList(IEnumerable<VideoSource> exitingSourcesList)
+        public void RefreshSourceList(IEnumerable<VideoSource> existingSourcesList)
         {
-            var exitingSourcesListHash = new HashSet<Guid>(exitingSourcesList.Where(item => item.Id != Guid.Empty).Select(item => item.Id));
+            var existingSourcesListHash = new HashSet<Guid>(existingSourcesList.Where(item => item.Id != Guid.Empty).Select(item => item.Id));
             foreach (var sourceList in SourceLists)
             {
-                sourceList.CameraList.RemoveAll(sourceItem => !exitingSourcesListHash.Contains(sourceItem.Camera.Id));
+                sourceList.CameraList.RemoveAll(sourceItem => !existingSourcesListHash.Contains(sourceItem.Camera.Id));
             }
         }
         public string SelectedListName { get; set; }
@@ -135,10 +135,10 @@ namespace Alrovel
 
         public CameraSettingsList SourceList { get; set; }
 
-        public void RefreshModes(IEnumerable<VideoSource> exitingSourcesList)
+        public void RefreshModes(IEnumerable<VideoSource> existingSourcesList)
         {
-            var exitingSourcesListHash = new HashSet<Guid>(exitingSourcesList.Where(item => item.Id != Guid.Empty).Select(item => item.Id));
-            SourceList.CameraList.RemoveAll(sourceItem => !exitingSourcesListHash.Contains(sourceItem.Camera.Id));
+            var existingSourcesListHash = new HashSet<Guid>(existingSourcesList.Where(item => item.Id != Guid.Empty).Select(item => item.Id));
+            SourceList.CameraList.RemoveAll(sourceItem => !existingSourcesListHash.Contains(sourceItem.Camera.Id));
         }
 
         public DateTime ReplayDate { get; set; }
@@ -196,7 +196,7 @@ namespace Alrovel
     }
     #endregion
 
-    #region EventLogViewModel
+    #region Trace
     [Serializable]
     public class Trace
     {

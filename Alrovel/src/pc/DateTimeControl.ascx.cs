@@ -181,7 +181,7 @@ public class DateTimeControl : System.Web.UI.UserControl
         string script2 = "<script type='text/javascript'>" +
                             "if (null != window.orientation) {addEvent(window, 'orientationchange', function() { " + componentId + ".cancelClick(); });}" +
                             " else {addEvent(window, 'resize', function() { " + componentId + ".cancelClick(); });}" +
-                            " addEvent(document, 'click', function(event) { " + componentId + ".checkCalednarClosed(event); });" +
+                            " addEvent(document, 'click', function(event) { " + componentId + ".checkCalendarClosed(event); });" +
                          "</script>";
 
         this.Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "someScript2_" + this.ClientID, script2);

@@ -261,13 +261,13 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
         // clear the field first to force a new query; other postbacks reuse the held id.
         if (String.IsNullOrEmpty(RequestIdField.Value))
         {
-            Guid tmpGuid = DropDownList1.SelectedIndex >= 0 ? new Guid(DropDownList1.SelectedItem.Value) : Guid.Empty;
+            Guid computerId = DropDownList1.SelectedIndex >= 0 ? new Guid(DropDownList1.SelectedItem.Value) : Guid.Empty;
             uint eventTypeFilter = uint.Parse(EventTypeFilterList.SelectedValue);
             bool isAscending = _userSubProfile.EventJournal.IsAscending;
             ESortType sortType = _userSubProfile.EventJournal.SortType;
 
             const uint waitTimeout = 3600000; //Time out is 1 hour
-            Guid guid;
+            Guid requestId;
 
             int timeout = 100;
             int res = -1;
@@ -275,8 +275,8 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
             using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
             {
                 string userName = Profile.UserName, password = Profile.Password;
-                guid = client.GetJournal(HttpContext.Current.Session.SessionID, DateTimeLeft.SelectedTime, DateTimeRight.SelectedTime, 
-                    tmpGuid, eventTypeFilter, isAscending, sortType, waitTimeout, userName, password);
+                requestId = client.GetJournal(HttpContext.Current.Session.SessionID, DateTimeLeft.SelectedTime, DateTimeRight.SelectedTime, 
+                    computerId, eventTypeFilter, isAscending, sortType, waitTimeout, userName, password);
 
                 // Poll every 100 ms until the service reports a count of zero or more; a negative
                 // count means the journal is not ready. The decrement comes before the call, so at
@@ -288,7 +288,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
                     {
                         break;
                     }
-                    res = client.GetJournalCount(HttpContext.Current.Session.SessionID, guid, userName, password);
+                    res = client.GetJournalCount(HttpContext.Current.Session.SessionID, requestId, userName, password);
                 }
             }
 
@@ -299,7 +299,7 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
                 RecordsCountField.Value = res.ToString();
                 // "B" gives the braced form, which new Guid(string) parses back when the id is
                 // closed later.
-                RequestIdField.Value = guid.ToString("B");
+                RequestIdField.Value = requestId.ToString("B");
             }
             else
             {

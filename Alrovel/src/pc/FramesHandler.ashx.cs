@@ -89,14 +89,14 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
 
                 try
                 {
-                    FrameBlock[] arr;
+                    FrameBlock[] frameBlocks;
                     using (AlrovelWcfServiceClient client = new AlrovelWcfServiceClient())
                     {
                         string userName = ((ProfileCommon)context.Profile).UserName;
                         string password = ((ProfileCommon)context.Profile).Password;
-                        arr = client.GetFramesBlockList(HttpContext.Current.Session.SessionID, channelId, blocksCount, userName, password);
+                        frameBlocks = client.GetFramesBlockList(HttpContext.Current.Session.SessionID, channelId, blocksCount, userName, password);
                     }
-                    foreach (FrameBlock b in arr)
+                    foreach (FrameBlock b in frameBlocks)
                     {
                         sb.Append(b.SourceId.ToString("B"));
                         sb.Append(';');
@@ -175,7 +175,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
 
 
 
-    static private TranslitAlfabetItem[] arr = new TranslitAlfabetItem[]
+    static private TranslitAlfabetItem[] alphabet = new TranslitAlfabetItem[]
     {			
             new TranslitAlfabetItem{SrcBigLetter = 'А', SrcLetter = 'а', DstBigLetter = "A", DstLetter = "a" }			
             , new TranslitAlfabetItem{SrcBigLetter = 'Б', SrcLetter = 'б', DstBigLetter = "B", DstLetter = "b" }			
@@ -218,7 +218,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
         for (int i = 0; i < inputString.Length; ++i)
         {
             char curChar = inputString[i];
-            var item = arr.FirstOrDefault(x => x.SrcBigLetter == curChar);
+            var item = alphabet.FirstOrDefault(x => x.SrcBigLetter == curChar);
 
             if (item != null)
             {
@@ -226,7 +226,7 @@ public class FramesHandler : IHttpHandler, IRequiresSessionState
             }
             else
             {
-                item = arr.FirstOrDefault(x => x.SrcLetter == curChar);
+                item = alphabet.FirstOrDefault(x => x.SrcLetter == curChar);
 
                 if (item != null)
                 {

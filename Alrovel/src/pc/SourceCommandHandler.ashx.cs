@@ -199,12 +199,12 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
 
                         int iFps = (int)sourceCameraSettings.Fps;
                         int framesPerBlock = Int32.Parse(currentFramesPerBlock);
-                        Size reqeustResolution = new Size(Int32.Parse(mas_strResolution[0]), Int32.Parse(mas_strResolution[1]));
-                        double videoWindowWidth = Math.Round(resolutionScaler * reqeustResolution.Width);
-                        double videoWindowHeight = Math.Round(resolutionScaler * reqeustResolution.Height);
+                        Size requestResolution = new Size(Int32.Parse(mas_strResolution[0]), Int32.Parse(mas_strResolution[1]));
+                        double videoWindowWidth = Math.Round(resolutionScaler * requestResolution.Width);
+                        double videoWindowHeight = Math.Round(resolutionScaler * requestResolution.Height);
                         Size videoWindowResolution = new Size((int)videoWindowWidth, (int)videoWindowHeight);
 
-                        answer = StartVideoSource(context, camera, jpeg_quality, iFps, framesPerBlock, reqeustResolution, videoWindowResolution, strChannelId, strStreamId, false, strReplayTime, string.Empty).ToString("B");
+                        answer = StartVideoSource(context, camera, jpeg_quality, iFps, framesPerBlock, requestResolution, videoWindowResolution, strChannelId, strStreamId, false, strReplayTime, string.Empty).ToString("B");
                     }
                     else if (bIsReplay)
                     {
@@ -218,12 +218,12 @@ public class SourceCommandHandler : IHttpHandler, IRequiresSessionState
 
                         int iFps = (int)sourceCameraSettings.Fps;
                         int framesPerBlock = Int32.Parse(currentFramesPerBlock);
-                        Size reqeustResolution = new Size(Int32.Parse(mas_strResolution[0]), Int32.Parse(mas_strResolution[1]));
-                        double videoWindowWidth = Math.Round(resolutionScaler * reqeustResolution.Width);
-                        double videoWindowHeight = Math.Round(resolutionScaler * reqeustResolution.Height);
+                        Size requestResolution = new Size(Int32.Parse(mas_strResolution[0]), Int32.Parse(mas_strResolution[1]));
+                        double videoWindowWidth = Math.Round(resolutionScaler * requestResolution.Width);
+                        double videoWindowHeight = Math.Round(resolutionScaler * requestResolution.Height);
                         Size videoWindowResolution = new Size((int)videoWindowWidth, (int)videoWindowHeight);
 
-                        answer = StartVideoSource(context, camera, jpeg_quality, iFps, framesPerBlock, reqeustResolution, videoWindowResolution, strChannelId, strStreamId, true, strReplayTime, strReplayTimeTicks).ToString("B");
+                        answer = StartVideoSource(context, camera, jpeg_quality, iFps, framesPerBlock, requestResolution, videoWindowResolution, strChannelId, strStreamId, true, strReplayTime, strReplayTimeTicks).ToString("B");
                     }
                     #endregion
 

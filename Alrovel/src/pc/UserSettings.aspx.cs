@@ -150,10 +150,10 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
         // bool.Parse throws on an empty or non-boolean value, so the client must fill this field
         // with "true" or "false" before posting.
         bool overwriteSettings = bool.Parse(OverwriteSettingsField.Value);
-        Pages startPageNumber = (Pages)System.Enum.Parse(typeof(Pages), ModeFirstRadioButtonList.SelectedValue);
+        Pages startPage = (Pages)System.Enum.Parse(typeof(Pages), ModeFirstRadioButtonList.SelectedValue);
         // int.Parse throws unless the selected list value is a whole number.
         int rowsPerPage = int.Parse(ELRowCountList.SelectedValue);
-        bool IsCameraTitleVisible = IsCameraTitleVisibleCheckBox.Checked;
+        bool isCameraTitleVisible = IsCameraTitleVisibleCheckBox.Checked;
 
         // This flag is updated whether or not the other settings are overwritten.
         this._userGenericSubProfile.UseGeneralSettings = !UseIndividualSettingsCheckBox.Checked;
@@ -166,10 +166,10 @@ public class UserSettings : System.Web.UI.Page, System.Web.SessionState.IRequire
             userSubProfile = SubProfileUtils.GetSubProfile(Profile, Request);
 
             // ... overwrite data...
-            userSubProfile.StartPage = startPageNumber;
+            userSubProfile.StartPage = startPage;
             userSubProfile.EventJournal.PageSize = rowsPerPage;
             userSubProfile.PageDesign = newDesign;
-            userSubProfile.IsCameraTitleVisible = IsCameraTitleVisible;
+            userSubProfile.IsCameraTitleVisible = isCameraTitleVisible;
         }
         else
         {

@@ -63,8 +63,8 @@ public partial class Login : System.Web.UI.Page
 			Response.Cookies.Add(cookie);
 		}
        
-		string messagePath = Server.MapPath("~/frames");		
-		if(!IsPostBack && !Directory.Exists(messagePath))
+		string framesPath = Server.MapPath("~/frames");		
+		if(!IsPostBack && !Directory.Exists(framesPath))
 		{
 			ShowError(Resources.Resources.Login_FramesFolderDidntFound);
 		}
@@ -109,8 +109,8 @@ public partial class Login : System.Web.UI.Page
     {
     	try
     	{
-	    	string messagePath = Server.MapPath("~/frames");		
-			if(!Directory.Exists(messagePath))
+	    	string framesPath = Server.MapPath("~/frames");		
+			if(!Directory.Exists(framesPath))
 			{
 				ShowError(Resources.Resources.Observation_aspx_ErrorMessage + "! " + Resources.Resources.Login_FramesFolderDidntFound);
 				e.Authenticated = false;

@@ -156,7 +156,7 @@ public class VideoSourceSelector : Page, IRequiresSessionState
 	
 	private TableRow CreateRow(bool showExpander, string title, int parentItemNumber, int itemNumber, string url, string cssClass, string cssImageClass)
 	{
-		Table myTable = CameraListUtils.CreateExpanderTable(showExpander, itemNumber, cssClass);
+		Table expanderTable = CameraListUtils.CreateExpanderTable(showExpander, itemNumber, cssClass);
 
 		TableCell cell1 = new TableCell();
 		cell1.Width = new Unit("40px");
@@ -164,14 +164,14 @@ public class VideoSourceSelector : Page, IRequiresSessionState
 		{
 			HyperLink hyperLink = new HyperLink();
 			hyperLink.Attributes.Add("onclick", "expandItem(" + itemNumber + "); return false;");
-			hyperLink.Controls.Add(myTable);
+			hyperLink.Controls.Add(expanderTable);
 			cell1.Controls.Add(hyperLink);
 		}
 		else
 		{
 			// The flag is written as "True" or "False" inside quotes.
-			myTable.Attributes.Add("onclick", "onCellClick(" + itemNumber + ", '" + _selectSourceWithRecords + "');  return false;");
-			cell1.Controls.Add(myTable);
+			expanderTable.Attributes.Add("onclick", "onCellClick(" + itemNumber + ", '" + _selectSourceWithRecords + "');  return false;");
+			cell1.Controls.Add(expanderTable);
 		}
 
 
