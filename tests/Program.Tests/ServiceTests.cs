@@ -63,9 +63,9 @@ public class ServiceTests
     public void SignInChecksUserAndPassword()
     {
         var wrongPassword = Fault(c => c.OpenSession(_session, User, "bad"));
-        Assert.Equal(unchecked((int)0x80041011), wrongPassword.HResult);
+        Assert.Equal((int)HResults.WrongPasswordError, wrongPassword.HResult);
         Assert.Equal("Неверный пароль.", wrongPassword.Message);
-        Assert.Equal(unchecked((int)0x80040001), Fault(c => c.OpenSession(_session, "nobody", Password)).HResult);
+        Assert.Equal((int)HResults.WrongUserError, Fault(c => c.OpenSession(_session, "nobody", Password)).HResult);
 
         Call(c => { c.OpenSession(_session, User, Password); return 0; });
         Assert.Contains(Journal(1, true, ESortType.NoSorting), r => r.Description == "Вход пользователя operator" && r.EventType == "Вход пользователя");
@@ -142,7 +142,7 @@ public class ServiceTests
 
         Call(c => { c.StopVideoChannel(_session, "replay", User, Password); return 0; });
         Assert.Empty(Call(c => c.GetFramesBlockList(_session, "replay", 1, User, Password)));
-        Assert.Equal(unchecked((int)0x80041011), Fault(c => c.CloseSession(_session, User, "bad")).HResult);
+        Assert.Equal((int)HResults.WrongPasswordError, Fault(c => c.CloseSession(_session, User, "bad")).HResult);
         Assert.Contains(CallService(s => s.GetSessionList(User, Password)), x => x.SessionId == _session);
         Call(c => { c.CloseSession(_session, User, Password); return 0; });
         Assert.DoesNotContain(CallService(s => s.GetSessionList(User, Password)), x => x.SessionId == _session);
