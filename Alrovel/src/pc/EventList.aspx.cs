@@ -539,18 +539,18 @@ public class EventList : Page, System.Web.SessionState.IRequiresSessionState
 
     public void OnCommand(object sender, System.Web.UI.WebControls.CommandEventArgs e)
     {
-        bool showOnly = false;
+        bool reload = false;
         switch (e.CommandName)
         {
             case "MySort":     // "MySort" is the CommandName of the button that we wish to check for. 
                 var sortType = (ESortType)Enum.Parse(typeof(ESortType), (string)e.CommandArgument);
-                showOnly = OnSortCommand(sortType, true);
+                reload = OnSortCommand(sortType, true);
                 break;
             default:
                 break;
         }
 
-        if (showOnly)
+        if (reload)
         {
             //Apply new mode
             ButtonApply_Click(sender, e);
